@@ -361,6 +361,7 @@ public class GameplayManager : MonoBehaviour {
 		isGameOver = true;
 		
 		HighScoreGUI.text = "" + SetHighScore ();
+		PlayerPrefs.SetInt("lastScore", score);
 		FinalScoreGUI.text = "" + score;
 		
 		GameOverContainer.SetActive (true);

@@ -1,6 +1,8 @@
 using UnityEngine;
 using UnityEngine.Events;
 
+public enum UIButtonState { Normal, Pressed }
+
 public class UIButton : MonoBehaviour
 {
 

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public enum UIButtonEvents { OnClick, OnPressed, OnReleased }
+
 public class UIButtonLoadLevelAction : MonoBehaviour
 {
 

@@ -264,13 +264,14 @@ public class UIManager : MonoBehaviour
 	{
 		Debug.Log("PAUSEGAME:" + pause);
 		// Returns early when the game is already in the requested state, so OnPause fires only on
-		// a real change and isPaused stays in step with the toggle at the end.
+		// a real change, with the state from before it as in AlternatePauseGame, and isPaused stays
+		// in step with the toggle at the end.
 		if((pause == true && isPaused == true) || (pause == false && isPaused == false))
 		{
 			return;
 		}
 
-		if(OnPause != null) OnPause(pause);
+		if(OnPause != null) OnPause(isPaused);
 
 		PausedGameGO.SetActive(pause);
 		PointsContainerGO.SetActive(!pause);

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public delegate void UITouchManagerEvent(GameObject sender, Vector3 touchPoint, bool isTouchOver, int touchId = 0);
+
 /// <summary>
 /// Simple touch manager to be used with the UIButton class
 /// </summary>

@@ -32,10 +32,11 @@ static class Play
 	}
 
 	/// <summary>
-	/// From the Menu into a running game, past the countdown.
+	/// From the Menu into a running game, as after the session's first countdown.
 	/// </summary>
 	public static GameplayManager Game()
 	{
+		SetStatic(typeof(BootstrapGameplay), "hasCountedDown", true);
 		Boot();
 		Run("press MenuManager TapAnywhere", "wait 5");
 		return GameplayManager.Instance;

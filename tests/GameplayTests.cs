@@ -7,15 +7,14 @@ public class GameplayTests
 	static Vector2 Pixel(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }
 
 	/// <summary>
-	/// Puts a drifting object at an offset from the ship, in front as spawned, and touches it (down,
-	/// held a frame, up).
+	/// Puts a drifting object at an offset from the ship, in front as spawned, and touches it.
 	/// </summary>
-	static GameObject TouchNearShip(string tag, Vector3 offset)
+	static GameObject TouchNearShip(string tag, Vector3 offset, float seconds = 0)
 	{
 		GameObject rock = GameObject.FindWithTag(tag);
 		Vector3 ship = Play.Ship.transform.position;
 		rock.transform.position = new Vector3(ship.x + offset.x, ship.y + offset.y, -1);
-		Host.Touch(Pixel(rock), 0);
+		Host.Touch(Pixel(rock), seconds);
 		return rock;
 	}
 
@@ -208,5 +207,95 @@ public class GameplayTests
 		Assert.True(ship.LaserBeam.Laser1.enabled);
 		Assert.Null(ship.LaserBeam.GetObjectLocked());
 		Assert.Equal(new Vector3(0, -5, -1), (Vector3)Play.Field(ship.LaserBeam, "dummyPosition"));
+	}
+
+	[Fact]
+	public void EveryTickAddsScoreAndDrainsEnergyShownOnTheBar()
+	{
+		GameplayManager manager = Play.Game();
+		Play.Run("wait 0.1");
+		int score = int.Parse(manager.guiTxScore.text);
+		float energy = manager.Energy;
+		Play.Run("wait 1");
+		Assert.Equal(score + 5, int.Parse(manager.guiTxScore.text));
+		Assert.Equal(energy - 2, manager.Energy);
+
+		TouchNearShip("Asteroid2", new Vector3(0, -14, 0), 1);
+		Assert.Equal(energy - 5, manager.Energy);
+
+		manager.Energy = 41;
+		Play.Run("wait 1");
+		Assert.Equal(new Rect(0, 0, 0.39f, 1).ToString(), manager.mainEnergyIndicator.ClipRect.ToString());
+		Assert.Equal(manager.redColor, manager.mainEnergyIndicator.color);
+		Assert.Equal(manager.redColor, manager.energyIndicatorTop.GetComponent<tk2dSprite>().color);
+		Assert.InRange(manager.energyIndicatorTop.transform.position.x, -1.29f, -1.28f);
+		manager.AddToEnergy(1);
+		Assert.Equal(manager.greenColor, manager.mainEnergyIndicator.color);
+	}
+
+	[Fact]
+	public void DifficultyRisesEveryTenSecondsUntilInsane()
+	{
+		GameplayManager manager = Play.Game();
+		Ship ship = Play.Ship;
+		Planet planet = GameObject.FindWithTag("Planet").GetComponent<Planet>();
+		Asteroid rock = GameObject.FindWithTag("Asteroid1").GetComponent<Asteroid>();
+		int insane = 0;
+		GameplayManager.DifficultyAction onInsane = () => insane++;
+		GameplayManager.OnInsaneDifficultyReached += onInsane;
+		Play.Run("wait 7");
+		GameplayManager.OnInsaneDifficultyReached -= onInsane;
+
+		Assert.Equal(48, ship.OrbitSpeed);
+		Assert.Equal(0.4f, planet.speedFactor, 3);
+		Assert.Equal(0.8f, rock.MinSpeed, 3);
+		Assert.Equal(1.4f, rock.GetComponent<CircleCollider2D>().radius, 3);
+		GameplayManager.OnInsaneDifficultyReached += onInsane;
+		for (int level = 2; level <= 8; level++)
+			manager.IncreaseDifficulty();
+		GameplayManager.OnInsaneDifficultyReached -= onInsane;
+
+		Assert.Equal(1, insane);
+		Assert.Equal(1.4f * (0.5f + 5 / 6f), manager.GetRadius(), 3);
+		Assert.Equal(1.2f, planet.speedFactor, 3);
+	}
+
+	[Fact]
+	public void OutOfEnergyEndsTheGameStoresTheBestAndStopsTheTimers()
+	{
+		GameplayManager manager = Play.Game();
+		manager.Energy = 2;
+		Play.Run("wait 1");
+		Assert.True(manager.isGameOver);
+		Assert.True(manager.GameOverOutOfEnergyGraphic.activeInHierarchy);
+		Assert.False(manager.GameOverOutOfBoundsGraphic.activeInHierarchy);
+		Assert.False(manager.InGameContainer.activeSelf);
+		string final = manager.FinalScoreGUI.text;
+		Assert.Equal(final, manager.HighScoreGUI.text);
+		Assert.Equal(int.Parse(final), PlayerPrefs.GetInt(GameCenter.PLAYER_HIGH_SCORE));
+		Assert.Contains("plays high_score once", Play.Printed);
+		Assert.Contains("Play Games: score " + final + " on YOUR_LEADERBOARD_ID", Play.Printed);
+		Assert.Contains("plays game_over once", Play.Printed);
+		Assert.Equal(0, Time.timeScale);
+
+		Time.timeScale = 1;
+		Play.Run("wait 3");
+		Assert.Equal(final, manager.guiTxScore.text);
+	}
+
+	[Fact]
+	public void LeavingTheViewEndsTheGameAndATieKeepsTheBest()
+	{
+		GameplayManager manager = Play.Game();
+		int score = int.Parse(manager.guiTxScore.text);
+		PlayerPrefs.SetInt(GameCenter.PLAYER_HIGH_SCORE, score);
+		Play.Ship.transform.position = GameObject.Find("GameOverCollector").transform.position;
+		Play.Run("wait 0.02");
+
+		Assert.True(manager.isGameOver);
+		Assert.True(manager.GameOverOutOfBoundsGraphic.activeInHierarchy);
+		Assert.False(manager.GameOverOutOfEnergyGraphic.activeInHierarchy);
+		Assert.Equal(score.ToString(), manager.FinalScoreGUI.text);
+		Assert.DoesNotContain("high_score", Play.Printed);
 	}
 }

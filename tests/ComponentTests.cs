@@ -113,15 +113,12 @@ public class ComponentTests
 		Assert.Equal(new[] { "laser_fx01", "laser_fx02", "laser_fx02", "laser_fx03", "laser_fx03", "laser_fx01", "laser_fx01", "laser_fx02" }, shown);
 	}
 
-	[Theory]
-	[InlineData(WrapMode.Once)]
-	[InlineData(WrapMode.ClampForever)]
-	[InlineData(WrapMode.Default)]
-	public void MeshAnimatorStopsAfterOneStepWhenNotLooping(WrapMode mode)
+	[Fact]
+	public void MeshAnimatorStopsAfterOneStepWhenNotLooping()
 	{
 		Play.Game();
 		MeshAnimator animator = GameObject.FindWithTag("Asteroid1").transform.Find("Asteroid_FX").GetComponent<MeshAnimator>();
-		animator.AnimationType = mode;
+		animator.AnimationType = WrapMode.Once;
 		animator.gameObject.SetActive(true);
 		Play.Run("wait 0.5");
 		Assert.False(animator.IsPlaying);

@@ -339,7 +339,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1;
-		public static float time { get { return (float)Engine.time; } }
 		public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelLoadTime); } }
 	}
 

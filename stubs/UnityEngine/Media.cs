@@ -122,19 +122,13 @@ namespace UnityEngine
 	{
 		public float volume = 1;
 		public AudioClip clip;
-		public bool isPlaying;
 
 		public void Play()
 		{
-			isPlaying = true;
 			Debug.Log("Sound: " + name + " plays " + clip);
 		}
 
-		public void Stop()
-		{
-			isPlaying = false;
-			Debug.Log("Sound: " + name + " stops");
-		}
+		public void Stop() { Debug.Log("Sound: " + name + " stops"); }
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1)
 		{

@@ -15,7 +15,7 @@ public static class Scenes
 		var go = new GameObject(name);
 		go.tag = tag;
 		go.SetActive(active);
-		go.transform.SetParent(parent, false);
+		go.transform.SetParent(parent);
 		go.transform.localPosition = new Vector3(x, y, 0);
 		return go;
 	}

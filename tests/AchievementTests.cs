@@ -45,7 +45,7 @@ public class AchievementTests
 		GameObject rock = GameObject.FindWithTag("Asteroid1");
 		Vector3 ship = Play.Ship.transform.position;
 		rock.transform.position = new Vector3(ship.x + 2, ship.y, -1);
-		Host.Touch(Camera.main.WorldToScreenPoint(rock.transform.position), 0);
+		Host.Touch(Play.Pixel(rock), 0);
 		Play.Run("wait 0.8");
 
 		Assert.Equal(50, PlayerPrefs.GetInt("asteroid_mining_count"));

@@ -5,8 +5,6 @@ using Xunit;
 
 public class ComponentTests
 {
-	static Vector2 Pixel(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }
-
 	static void Finger(Vector2 at, TouchPhase phase)
 	{
 		Engine.touches = new[] { new Touch { position = at, phase = phase } };
@@ -30,17 +28,17 @@ public class ComponentTests
 		touch.OnTouchDown += (sender, at, over, id) => seen.Add("down " + (sender == null ? "none" : sender.name) + " " + over);
 		touch.OnTouch += (sender, at, over, id) => seen.Add("move " + (sender == null ? "none" : sender.name) + " " + over);
 		touch.OnTouchUp += (sender, at, over, id) => seen.Add("up " + (sender == null ? "none" : sender.name) + " " + over);
-		Finger(Pixel(back), TouchPhase.Began);
-		Finger(Pixel(back), TouchPhase.Stationary);
+		Finger(Play.Pixel(back), TouchPhase.Began);
+		Finger(Play.Pixel(back), TouchPhase.Stationary);
 		Finger(new Vector2(10, 10), TouchPhase.Moved);
 		Finger(new Vector2(10, 10), TouchPhase.Ended);
 		Assert.Equal(new[] { "down BackButton True", "move BackButton True", "move none False", "up none False" }, seen);
 
 		touch.IsEnabled = false;
-		Host.Touch(Pixel(back), 0);
+		Host.Touch(Play.Pixel(back), 0);
 		touch.IsEnabled = true;
 		Time.timeScale = 0;
-		Host.Touch(Pixel(back), 0);
+		Host.Touch(Play.Pixel(back), 0);
 		Time.timeScale = 1;
 		Assert.Equal(4, seen.Count);
 	}
@@ -67,18 +65,18 @@ public class ComponentTests
 		button.OnClick += (b, at, over, id) => seen.Add("click");
 		button.OnPressed += (b, at, over, id) => seen.Add("pressed");
 		button.OnReleased += (b, at, over, id) => seen.Add("released " + button.BGRender.color);
-		Finger(Pixel(back), TouchPhase.Began);
+		Finger(Play.Pixel(back), TouchPhase.Began);
 		Assert.Equal(button.PressedStateStyle.BGColor, button.BGRender.color);
 		Assert.Equal(button.PressedStateStyle.TextColor, button.TextRender.color);
-		Finger(Pixel(back), TouchPhase.Stationary);
-		Finger(Pixel(back), TouchPhase.Ended);
+		Finger(Play.Pixel(back), TouchPhase.Stationary);
+		Finger(Play.Pixel(back), TouchPhase.Ended);
 		Assert.Equal(new[] { "click", "pressed", "released " + button.NormalStateStyle.BGColor }, seen);
 
 		Play.Boot();
 		Play.Run("press MenuManager OpenInfo");
 		back = GameObject.Find("BackButton");
 		button = back.GetComponent<UIButtonColor>();
-		Finger(Pixel(back), TouchPhase.Began);
+		Finger(Play.Pixel(back), TouchPhase.Began);
 		Finger(new Vector2(10, 10), TouchPhase.Ended);
 		Assert.Equal(button.NormalStateStyle.BGColor, button.BGRender.color);
 	}
@@ -87,12 +85,12 @@ public class ComponentTests
 	public void BackButtonLoadsItsLevelOnlyWhenLiftedOverIt()
 	{
 		GameObject back = OpenInfo();
-		Finger(Pixel(back), TouchPhase.Began);
+		Finger(Play.Pixel(back), TouchPhase.Began);
 		Finger(new Vector2(10, 10), TouchPhase.Ended);
 		Assert.True(back.activeInHierarchy);
 
 		MenuManager menu = Play.Get<MenuManager>("MenuManager");
-		Host.Touch(Pixel(back), 0);
+		Host.Touch(Play.Pixel(back), 0);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.True(menu == null);
 		Assert.Null(GameObject.Find("BackButton"));

@@ -4,8 +4,6 @@ using Xunit;
 
 public class GameplayTests
 {
-	static Vector2 Pixel(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }
-
 	/// <summary>
 	/// Puts a drifting object at an offset from the ship, in front as spawned, and touches it.
 	/// </summary>
@@ -14,7 +12,7 @@ public class GameplayTests
 		GameObject rock = GameObject.FindWithTag(tag);
 		Vector3 ship = Play.Ship.transform.position;
 		rock.transform.position = new Vector3(ship.x + offset.x, ship.y + offset.y, -1);
-		Host.Touch(Pixel(rock), seconds);
+		Host.Touch(Play.Pixel(rock), seconds);
 		return rock;
 	}
 
@@ -120,8 +118,8 @@ public class GameplayTests
 		GameObject planet = GameObject.Find("Planet");
 		GameObject other = GameObject.FindGameObjectsWithTag("Planet").Last(p => p != planet && p.transform != first);
 		float energy = manager.Energy;
-		Host.Touch(Pixel(planet), 0);
-		Host.Touch(Pixel(other), 0);
+		Host.Touch(Play.Pixel(planet), 0);
+		Host.Touch(Play.Pixel(other), 0);
 		GameObject effect = GameObject.Find("JumpEffect(Clone)");
 		Assert.Contains("Sound: AudioCenter plays jump once", Play.Printed);
 		Assert.True(ship.transform.Find("Ship_Jump").GetComponent<ParticleSystem>().isPlaying);

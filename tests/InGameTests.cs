@@ -100,7 +100,7 @@ public class InGameTests
 		spawner.CreateObject(4);
 		GameObject sign = GameObject.FindWithTag("AdSign");
 		manager.Energy = 40;
-		Host.Touch(Camera.main.WorldToScreenPoint(sign.transform.position), 0);
+		Host.Touch(Play.Pixel(sign), 0);
 		Assert.True(ui.AdContainerGO.activeSelf);
 		Assert.Equal(0, Time.timeScale);
 
@@ -124,7 +124,7 @@ public class InGameTests
 		Play.Game();
 		UIManager ui = UI;
 		Play.Get<SpawnerManager>("SpawnerManager").CreateObject(4);
-		Host.Touch(Camera.main.WorldToScreenPoint(GameObject.FindWithTag("AdSign").transform.position), 0);
+		Host.Touch(Play.Pixel(GameObject.FindWithTag("AdSign")), 0);
 		Play.Run("press UIManager OnUpDismissAd");
 
 		Assert.False(ui.AdContainerGO.activeSelf);

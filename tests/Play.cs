@@ -44,6 +44,8 @@ static class Play
 
 	public static T Get<T>(string objectName) { return GameObject.Find(objectName).GetComponent<T>(); }
 
+	public static Vector2 Pixel(GameObject go) { return Camera.main.WorldToScreenPoint(go.transform.position); }
+
 	public static Ship Ship { get { return GameObject.FindWithTag("Player").GetComponent<Ship>(); } }
 
 	public static object Field(object target, string name)

@@ -222,7 +222,7 @@ namespace UnityEngine
 					c.destroyed = true;
 				objects.Remove(t.gameObject);
 			}
-			go.transform.SetParent(null, false);
+			go.transform.SetParent(null);
 			timers.RemoveAll(t => t.owner.destroyed);
 			routines.RemoveAll(r => r.owner.destroyed);
 		}

@@ -54,7 +54,7 @@ namespace UnityEngine
 			go.tag = source.gameObject.tag;
 			go.layer = source.gameObject.layer;
 			go.activeSelf = source.gameObject.activeSelf;
-			go.transform.SetParent(parent, false);
+			go.transform.SetParent(parent);
 			go.transform.localPosition = source.localPosition;
 			go.transform.localRotation = source.localRotation;
 			go.transform.localScale = source.localScale;
@@ -228,7 +228,10 @@ namespace UnityEngine
 
 		public Transform parent { get { return _parent; } }
 
-		public void SetParent(Transform parent, bool worldPositionStays)
+		/// <summary>
+		/// Keeps the local position, rotation and scale.
+		/// </summary>
+		public void SetParent(Transform parent)
 		{
 			if (_parent != null)
 				_parent.children.Remove(this);

@@ -100,9 +100,11 @@ public class Asteroid : MonoBehaviour {
 	}
 
 	void SetRandomTrajectory() {
-		if (transform.position.y >= 0) {
+		// Beside the view (the side spawn regions) the trajectory is horizontal, else vertical.
+		bool isBesideView = Mathf.Abs(transform.position.x) > Camera.main.orthographicSize * Screen.width / Screen.height;
+		if (transform.position.y >= 0 && !isBesideView) {
 			spawnPoint = 0;
-		} else if (transform.position.y < 0) {
+		} else if (transform.position.y < 0 && !isBesideView) {
 			spawnPoint = 1;
 		} else if (transform.position.x >= 0) {
 			spawnPoint = 2;
@@ -120,11 +122,11 @@ public class Asteroid : MonoBehaviour {
 			direction.y = Random.Range(0.5f, 1.0f);
 			break;
 		case 2: //direita
-			direction.x = Random.Range(0.5f, 1.0f);
+			direction.x = Random.Range(-0.5f, -1.0f);
 			direction.y = Random.Range(-0.75f, 0.75f);
 			break;
 		case 3: //esquerda
-			direction.x = Random.Range(-0.5f, -1.0f);
+			direction.x = Random.Range(0.5f, 1.0f);
 			direction.y = Random.Range(-0.75f, 0.75f);
 			break;
 		}

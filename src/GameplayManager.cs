@@ -95,7 +95,7 @@ public class GameplayManager : MonoBehaviour {
 	
 	public float AsteroidEnergyMultiplier {
 		get {
-			return asteroidScoreMultiplier;
+			return asteroidEnergyMultiplier;
 		}
 	}
 
@@ -150,7 +150,7 @@ public class GameplayManager : MonoBehaviour {
 
 	void ScoreTick() {
 		//step up score
-		if (Time.timeSinceLevelLoad > 0 && Time.timeSinceLevelLoad % 30 == 0) {
+		if (Time.timeSinceLevelLoad > 0 && Time.timeSinceLevelLoad % 30 < TimeTick) {
 			step += (15 * (Time.timeSinceLevelLoad / 45));
 		}
 
@@ -168,8 +168,7 @@ public class GameplayManager : MonoBehaviour {
 		if (shipRef.IsLaserActive) {
 			Energy -= energyBeamDepletionByTick;
 
-			// While this flag is set, Refresh neither moves the feedback bar nor ends the game at
-			// zero energy.
+			// While this flag is set, Refresh does not move the feedback bar.
 			isUpdatingFeedbackBar = true;
 
 			Invoke("RefreshFeedbackBar", 0.5f);
@@ -231,7 +230,7 @@ public class GameplayManager : MonoBehaviour {
 
 	void Refresh() {
 		//Energy
-		if (System.Math.Max(0, Energy) == 0 && !CheatMode && !isUpdatingFeedbackBar) {
+		if (System.Math.Max(0, Energy) == 0 && !CheatMode) {
 			// Game over is put off while the beam is firing and on reach; a later Refresh checks
 			// again.
 			if (shipLaserBeamRef.isFiring && shipLaserBeamRef.isOnReach) {

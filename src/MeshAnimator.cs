@@ -26,6 +26,7 @@ public class MeshAnimator : MonoBehaviour
     private float _timer;
     private float _timerChangeFrame;
     private int _currentFrame;
+    private int _frameStep = 1;
 
     void Start ()
     {
@@ -43,8 +44,8 @@ public class MeshAnimator : MonoBehaviour
         if (_timer >= _timerChangeFrame)
         {
             // Once, ClampForever and Default stop after a single step, so the second mesh is shown
-            // and playback ends; PingPong leaves the index climbing past the array.
-            _currentFrame++;
+            // and playback ends; PingPong turns back at either end.
+            _currentFrame += _frameStep;
             switch (AnimationType)
             {
                 case WrapMode.Default:
@@ -57,6 +58,11 @@ public class MeshAnimator : MonoBehaviour
                         _currentFrame = 0;
                     break;
                 case WrapMode.PingPong:
+                    if (_currentFrame > Meshs.Length - 1 || _currentFrame < 0)
+                    {
+                        _frameStep = -_frameStep;
+                        _currentFrame = Mathf.Clamp(_currentFrame + 2 * _frameStep, 0, Meshs.Length - 1);
+                    }
                     break;
             }
             // Resetting to zero rather than subtracting drops the leftover time, so slow frames

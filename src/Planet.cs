@@ -39,13 +39,12 @@ public class Planet : MonoBehaviour
     private void SetUpProperties() {
         CalculateSpeed();
 
-        // A zero direction makes this an overlap test at the current position; an overlapping
-        // planet's speed is copied so the two drift together.
-        RaycastHit2D hit = Physics2D.BoxCast(transform.position, collider2D.bounds.size, 0, Vector3.zero);
-        if (hit.transform != null)
+        // A zero direction makes this an overlap test at the current position, which also finds
+        // this planet; another overlapping planet's speed is copied so the two drift together.
+        foreach (RaycastHit2D hit in Physics2D.BoxCastAll(transform.position, collider2D.bounds.size, 0, Vector3.zero))
         {
             Planet planet = hit.transform.GetComponent<Planet>();
-            if(planet != null)
+            if(planet != null && planet != this)
                 speed = planet.GetSpeed();
         }
     }

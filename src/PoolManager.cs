@@ -68,18 +68,18 @@ public class PoolManager
         if (!_pool.ContainsKey(key))
             _pool.Add(key, new Queue<GameObject>());
 
-        // On an empty queue a fresh inactive copy of obj is made, and OnRemoveObject fires here
-        // but not when a pooled object is dequeued.
+        // On an empty queue a fresh inactive copy of obj is made; OnRemoveObject fires only when a
+        // pooled object is dequeued.
         if (_pool[key].Count == 0)
         {
-            if (OnRemoveObject != null)
-                OnRemoveObject(key);
             var tempObj = (GameObject)GameObject.Instantiate(obj);
             tempObj.SetActive(false);
             return tempObj;
         }
         else
         {
+            if (OnRemoveObject != null)
+                OnRemoveObject(key);
             return _pool[key].Dequeue();
         }
     }

@@ -76,9 +76,8 @@ public class Triggers : MonoBehaviour
 			if (childTransform.transform.name == "Ship_Jump") {
 				childTransform.GetComponent<ParticleSystem> ().Play ();
 			}	
-			// Called once per child of the ship, not once per jump.
-			GameplayManager.Instance.JumpInitiatedEffect (true, planet.transform);
 		}
+		GameplayManager.Instance.JumpInitiatedEffect (true, planet.transform);
 	}
 	
 	

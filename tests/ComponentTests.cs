@@ -97,7 +97,7 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void MeshAnimatorLoopsItsMeshesAtItsFrameRate()
+	public void MeshAnimatorLoopsOrPingPongsItsMeshesAtItsFrameRate()
 	{
 		Play.Game();
 		MeshAnimator animator = GameObject.FindWithTag("Asteroid1").transform.Find("Asteroid_FX").GetComponent<MeshAnimator>();
@@ -109,6 +109,14 @@ public class ComponentTests
 			shown.Add(animator.GetComponent<MeshFilter>().sharedMesh.name);
 		}
 		Assert.Equal(new[] { "laser_fx01", "laser_fx02", "laser_fx02", "laser_fx03", "laser_fx03", "laser_fx01", "laser_fx01", "laser_fx02" }, shown);
+
+		animator.AnimationType = WrapMode.PingPong;
+		shown.Clear();
+		for (int i = 0; i < 8; i++) {
+			Engine.Frame();
+			shown.Add(animator.GetComponent<MeshFilter>().sharedMesh.name);
+		}
+		Assert.Equal(new[] { "laser_fx02", "laser_fx03", "laser_fx03", "laser_fx02", "laser_fx02", "laser_fx01", "laser_fx01", "laser_fx02" }, shown);
 	}
 
 	[Fact]

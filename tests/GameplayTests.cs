@@ -88,8 +88,12 @@ public class GameplayTests
 				BoxCollider2D region = regions.First(r => r.bounds.min.x <= made.transform.position.x && made.transform.position.x <= r.bounds.max.x
 					&& r.bounds.min.y <= made.transform.position.y && made.transform.position.y <= r.bounds.max.y);
 				Assert.True(index == 1 || region == spawner.SpawnRegionTop);
-				if (index == 1)
+				if (index == 1) {
 					seen.Add(region);
+					Vector3 direction = (Vector3)Play.Field(made.GetComponent<Asteroid>(), "direction");
+					Vector3 outward = region.bounds.center.normalized;
+					Assert.InRange(-(direction.x * outward.x + direction.y * outward.y), 0.5f, 1);
+				}
 				PoolManager.Instance.Add(type.Object.tag, made);
 			}
 		}
@@ -279,6 +283,16 @@ public class GameplayTests
 		Time.timeScale = 1;
 		Play.Run("wait 3");
 		Assert.Equal(final, manager.guiTxScore.text);
+	}
+
+	[Fact]
+	public void OutOfEnergyEndsTheGameWhileTheBeamMisses()
+	{
+		GameplayManager manager = Play.Game();
+		manager.Energy = 3;
+		TouchNearShip("Asteroid2", new Vector3(0, -14, 0), 1);
+		Assert.True(manager.isGameOver);
+		Assert.Equal(0, manager.Energy);
 	}
 
 	[Fact]

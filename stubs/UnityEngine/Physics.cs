@@ -100,13 +100,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Only the zero-direction cast is kept: a collider overlapping the box, the lowest z first.
+		/// Only the zero-direction cast is kept: every collider overlapping the box.
 		/// </summary>
-		public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction)
+		public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction)
 		{
 			var box = new Bounds(origin, size);
-			Collider2D hit = Colliders().Where(c => c.Overlaps(box)).OrderBy(c => c.transform.position.z).FirstOrDefault();
-			return new RaycastHit2D { collider = hit };
+			return Colliders().Where(c => c.Overlaps(box)).Select(c => new RaycastHit2D { collider = c }).ToArray();
 		}
 
 		/// <summary>

@@ -70,7 +70,7 @@ public class Asteroid : MonoBehaviour {
 
 		// Outside the editor, ad sign objects go straight back to the pool when no rewarded video
 		// is ready.
-		if (CompareTag("AdSign")) {
+		if (CompareTag(TagManager.TAG_AD_SIGN)) {
 			if (!Chartboost.hasRewardedVideo(CBLocation.Default)) {
 				if (!Application.isEditor) {
 					PoolManager.Instance.Add(tag, gameObject);
@@ -82,7 +82,7 @@ public class Asteroid : MonoBehaviour {
 			}
 		}
 
-		if (!transform.CompareTag("AdSign")) {
+		if (!transform.CompareTag(TagManager.TAG_AD_SIGN)) {
 			GameplayManager gameplayManagerRef = GameObject.FindWithTag("GameplayManager").GetComponent<GameplayManager>();
 			// Collider radius follows the manager's current difficulty radius, never below 1.
 			GetComponent<CircleCollider2D>().radius = Mathf.Max(gameplayManagerRef.GetRadius(), 1);

@@ -66,7 +66,7 @@ public class BootstrapGameplay : MonoBehaviour {
 	}
 
 	void InitGame() {
-		GameObject[] allPlanets = GameObject.FindGameObjectsWithTag("Planet");
+		GameObject[] allPlanets = GameObject.FindGameObjectsWithTag(TagManager.TAG_PLANET);
 		GameObject firstPlanet = null;
 
 		foreach (GameObject item in allPlanets) {

@@ -132,7 +132,7 @@ public class GameplayManager : MonoBehaviour {
 
 		// The ship must be spawned with the Player tag and a child named LaserBeam before this
 		// runs.
-		shipRef = GameObject.FindWithTag("Player").GetComponent<Ship>();
+		shipRef = GameObject.FindWithTag(TagManager.TAG_PLAYER).GetComponent<Ship>();
 		shipLaserBeamRef = shipRef.transform.Find("LaserBeam").GetComponent<ShipLaserBeam>();
 
 		// Score and energy tick every TimeTick seconds after a one-second delay; difficulty rises
@@ -303,13 +303,13 @@ public class GameplayManager : MonoBehaviour {
 			// 1.63.
 			asteroidRadius = 1.4f * Mathf.Max(1, 0.5f + (dl / il));
 
-			GameObject[] planets = GameObject.FindGameObjectsWithTag("Planet");
+			GameObject[] planets = GameObject.FindGameObjectsWithTag(TagManager.TAG_PLANET);
 
 			foreach (GameObject planet in planets) {
 				planet.GetComponent<Planet>().speedFactor += PlanetSpeedFactorIncrease;
 			}
 
-			GameObject[] asteroidsLower = GameObject.FindGameObjectsWithTag("Asteroid1");
+			GameObject[] asteroidsLower = GameObject.FindGameObjectsWithTag(TagManager.TAG_ASTEROID1);
 
 			foreach (GameObject asteroid in asteroidsLower) {
 					// Only active asteroids are found, and the new speeds apply when each one is
@@ -320,7 +320,7 @@ public class GameplayManager : MonoBehaviour {
 					asteroid.GetComponent<CircleCollider2D>().radius = asteroidRadius;
 			}
 
-			GameObject[] asteroidsMajor = GameObject.FindGameObjectsWithTag("Asteroid2");
+			GameObject[] asteroidsMajor = GameObject.FindGameObjectsWithTag(TagManager.TAG_ASTEROID2);
 			
 			foreach (GameObject asteroid in asteroidsMajor) {
 					asteroid.GetComponent<Asteroid>().MinSpeed += AsteroidSpeedFactorIncrease;

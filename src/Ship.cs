@@ -136,7 +136,7 @@ public class Ship : MonoBehaviour
     {
         // Entering the target planet's atmosphere locks orbit, but not for the planet just left,
         // so passing its atmosphere does not cancel the jump.
-        if (obj.tag == "Atmosphere" && obj.transform.parent == _targetPlanet && obj.transform.parent != _lastTargetPlanet)
+        if (obj.tag == TagManager.TAG_PLANET_ATMOSPHERE && obj.transform.parent == _targetPlanet && obj.transform.parent != _lastTargetPlanet)
         {
             OrbitPlanet();
             return;
@@ -145,11 +145,11 @@ public class Ship : MonoBehaviour
         // nothing.
         if (obj.transform == LaserBeam.GetObjectLocked())
         {
-            if (obj.tag == "Asteroid1" || obj.tag == "Asteroid2")
+            if (obj.tag == TagManager.TAG_ASTEROID1 || obj.tag == TagManager.TAG_ASTEROID2)
             {
                 CollectAsteroid(obj);
             }
-            else if (obj.tag == "MagicCristal")
+            else if (obj.tag == TagManager.TAG_MAGIC_CRISTAL)
             {
                 ReplenishEnergy(obj);
             }
@@ -164,11 +164,11 @@ public class Ship : MonoBehaviour
     {
         if (obj.transform == LaserBeam.GetObjectLocked())
         {
-            if (obj.tag == "Asteroid1" || obj.tag == "Asteroid2")
+            if (obj.tag == TagManager.TAG_ASTEROID1 || obj.tag == TagManager.TAG_ASTEROID2)
             {
                 CollectAsteroid(obj);
             }
-            else if (obj.tag == "MagicCristal")
+            else if (obj.tag == TagManager.TAG_MAGIC_CRISTAL)
             {
                 ReplenishEnergy(obj);
             }
@@ -213,20 +213,20 @@ public class Ship : MonoBehaviour
             return;
 
         // Tapping a collectable locks the laser on it and skips the other checks.
-        if (sender.tag == "Asteroid1" || sender.tag == "Asteroid2" || sender.tag == "MagicCristal")
+        if (sender.tag == TagManager.TAG_ASTEROID1 || sender.tag == TagManager.TAG_ASTEROID2 || sender.tag == TagManager.TAG_MAGIC_CRISTAL)
         {
             LaserBeam.StartLaser(sender.transform);
             return;
         }
 
-        if (sender.tag == "AdSign")
+        if (sender.tag == TagManager.TAG_AD_SIGN)
         {
             if (OnAdSignCollected != null)
                 OnAdSignCollected();
         }
 
         // A background tap fires an untargeted beam toward the touch point at Z -1.
-        if (sender.tag == "Background")
+        if (sender.tag == TagManager.TAG_BACKGROUND)
         {
             var point = new Vector3(touchPoint.x, touchPoint.y, -1f);
             LaserPoint.transform.position = point;
@@ -242,7 +242,7 @@ public class Ship : MonoBehaviour
 
         // Tapping the current planet is ignored; the previous one is kept so its atmosphere won't
         // re-trigger orbit.
-        if (sender.tag == "Planet" && _targetPlanet != sender.transform)
+        if (sender.tag == TagManager.TAG_PLANET && _targetPlanet != sender.transform)
         {
             _lastTargetPlanet = _targetPlanet;
             JumpNextPlanet(sender.transform);

@@ -213,7 +213,7 @@ public class ShipLaserBeam : MonoBehaviour
 		if(target != null) {
 			// Every object tagged Asteroid_FX in the scene is hidden, not just children of the
 			// current target.
-			GameObject[] FXAsteroidsGO = GameObject.FindGameObjectsWithTag("Asteroid_FX");
+			GameObject[] FXAsteroidsGO = GameObject.FindGameObjectsWithTag(TagManager.TAG_ASTEROID_FX);
 			foreach(GameObject go in FXAsteroidsGO) {
                 if(go.transform.name == "Asteroid_FX")
 					go.SetActive(false);

@@ -390,7 +390,7 @@ public class UIManager : MonoBehaviour
 		bgCollider.enabled = true;
 		
 		// Only the first object tagged "AdSign" is returned to the pool.
-		GameObject ad = GameObject.FindWithTag("AdSign");
+		GameObject ad = GameObject.FindWithTag(TagManager.TAG_AD_SIGN);
 		if(ad != null)
 		{
 			PoolManager.Instance.Add(ad.tag, ad);

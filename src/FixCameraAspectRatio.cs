@@ -8,6 +8,6 @@ public class FixCameraAspectRatio : MonoBehaviour {
 
 		// Example: at 480x800 the size stays the same, while on a 600x800 screen a size of 5
 		// becomes 3.75.
-		cam.orthographicSize += cam.orthographicSize - (float)Screen.width / (float)Screen.height * cam.orthographicSize / (NativeResolution.x / NativeResolution.y);
+		cam.orthographicSize += cam.orthographicSize - (float)Screen.width / Screen.height * cam.orthographicSize / (NativeResolution.x / NativeResolution.y);
 	}
 }

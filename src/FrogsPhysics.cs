@@ -20,7 +20,7 @@ public class FrogsPhysics : MonoBehaviour {
 
 	public void MoveToDirection(Transform own, Vector3 dir, float speed) {
 		// dir is not normalized, so its length also scales the speed.
-		own.position += (dir) * speed * Time.deltaTime;
+		own.position += dir * speed * Time.deltaTime;
 	}
 
 	public void MoveTo(Transform own, Transform target, float speed) {

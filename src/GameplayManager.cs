@@ -296,12 +296,9 @@ public class GameplayManager : MonoBehaviour {
 		// Scaling stops at InsaneLevel, 6 by default, and that level only raises
 		// OnInsaneDifficultyReached.
 		if (difficultyLevel < InsaneLevel) {
-			float dl = (float) difficultyLevel;
-			float il = (float) InsaneLevel;
-
 			// Example with InsaneLevel 6: levels 1 to 3 give 1.4, and level 4 gives 1.4 × 1.17 ≈
 			// 1.63.
-			asteroidRadius = 1.4f * Mathf.Max(1, 0.5f + (dl / il));
+			asteroidRadius = 1.4f * Mathf.Max(1, 0.5f + ((float) difficultyLevel / InsaneLevel));
 
 			GameObject[] planets = GameObject.FindGameObjectsWithTag(TagManager.TAG_PLANET);
 

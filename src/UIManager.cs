@@ -442,8 +442,7 @@ public class UIManager : MonoBehaviour
 	
 	void Tweet()
 	{
-		string APP_TWITTERLINK = string.Empty;
-		APP_TWITTERLINK = "http://play.google.com/store/apps/details?id=com.lanralix.spaceminer";
+		string APP_TWITTERLINK = "http://play.google.com/store/apps/details?id=com.lanralix.spaceminer";
 		
 		// The score is taken as the label's current text, unformatted.
 		string twitterMessage = "You will never destroy more meteors than me! -> " + FinalScoreGUI.text + " #MeteorMiner " + APP_TWITTERLINK;

@@ -78,23 +78,23 @@ public class BootstrapGameplay : MonoBehaviour {
 		// Replaces the prefab field with the spawned ship instance.
 		PlayerShip = (GameObject)Instantiate(PlayerShip);
 
-		CircleCollider2D planetRadius;
+		CircleCollider2D planetCollider;
 
 		if (firstPlanet != null) {
-			planetRadius = firstPlanet.GetComponent<CircleCollider2D>();
+			planetCollider = firstPlanet.GetComponent<CircleCollider2D>();
 		} else {
 			// With no planet named FirstPlanet a random one is used, so at least one Planet must
 			// exist.
-			planetRadius =  allPlanets[Random.Range(0, allPlanets.Length)].GetComponent<CircleCollider2D>();
+			planetCollider =  allPlanets[Random.Range(0, allPlanets.Length)].GetComponent<CircleCollider2D>();
 		}
 
 		Ship ship = PlayerShip.GetComponent<Ship>();
 
 		// Posicionar a nave na orbita inicial
-		ship.TargetPlanet = planetRadius.transform;
+		ship.TargetPlanet = planetCollider.transform;
 		// Places the ship along the planet's up axis, collider radius plus orbit distance from its
 		// centre.
-		PlayerShip.transform.position = planetRadius.transform.position + planetRadius.transform.up * (planetRadius.radius + ship.OrbitDistance);
+		PlayerShip.transform.position = planetCollider.transform.position + planetCollider.transform.up * (planetCollider.radius + ship.OrbitDistance);
 
 		// The ship must already exist here, because InitGame finds it by the Player tag.
 		gameplayManager.InitGame();

@@ -272,9 +272,9 @@ public class GameplayManager : MonoBehaviour {
 
 		// Maps energy 0..100 to x from -2.75 to 1.0 at 0.0375 per unit, so 40 energy sits at
 		// -1.25.
-		float price = 3.75f / MaxEnergyBar;
+		float xPerEnergy = 3.75f / MaxEnergyBar;
 
-		float newPos = -2.75f + (price * Energy);
+		float newPos = -2.75f + (xPerEnergy * Energy);
 
 		newPos = Mathf.Min(newPos, 1);
 		newPos = Mathf.Max(-2.75f, newPos);
